@@ -603,9 +603,9 @@ public static class XCskinVoicePlayer
     /// </summary>
     private const float VolumeMultiplier = 4f;
     private const int MissingVoiceLogIntervalMs = 60000;
-    private const float MinBattleReadyScale = 0.5f;
-    private const float MaxBattleReadyScale = 2f;
-    private const float MaxBattleReadyOffset = 400f;
+    internal const float MinBattleReadyScale = 0.5f;
+    internal const float MaxBattleReadyScale = 2f;
+    internal const float MaxBattleReadyOffset = 400f;
 
     private static float _voiceVolume = 0.8f;
     /// <summary>战斗内表情的缩放系数. 1.0 = 原始大小; 默认 1.0.</summary>

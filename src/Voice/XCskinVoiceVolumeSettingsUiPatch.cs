@@ -26,9 +26,9 @@ public static class XCskinVoiceVolumeSettingsUiPatch
 
         var container = new Godot.VBoxContainer { Name = ContainerName };
         AddSlider(container, "Voice volume", 0, 1, 0.01, XCskinVoicePlayer.VoiceVolume, XCskinVoicePlayer.SetVoiceVolume);
-        AddSlider(container, "Battle-ready scale", 0.5, 2, 0.01, XCskinVoicePlayer.BattleReadyScale, XCskinVoicePlayer.SetBattleReadyScale);
-        AddSlider(container, "Battle-ready offset X", -400, 400, 1, XCskinVoicePlayer.BattleReadyOffsetX, XCskinVoicePlayer.SetBattleReadyOffsetX);
-        AddSlider(container, "Battle-ready offset Y", -400, 400, 1, XCskinVoicePlayer.BattleReadyOffsetY, XCskinVoicePlayer.SetBattleReadyOffsetY);
+        AddSlider(container, "Battle-ready scale", XCskinVoicePlayer.MinBattleReadyScale, XCskinVoicePlayer.MaxBattleReadyScale, 0.01, XCskinVoicePlayer.BattleReadyScale, XCskinVoicePlayer.SetBattleReadyScale);
+        AddSlider(container, "Battle-ready offset X", -XCskinVoicePlayer.MaxBattleReadyOffset, XCskinVoicePlayer.MaxBattleReadyOffset, 1, XCskinVoicePlayer.BattleReadyOffsetX, XCskinVoicePlayer.SetBattleReadyOffsetX);
+        AddSlider(container, "Battle-ready offset Y", -XCskinVoicePlayer.MaxBattleReadyOffset, XCskinVoicePlayer.MaxBattleReadyOffset, 1, XCskinVoicePlayer.BattleReadyOffsetY, XCskinVoicePlayer.SetBattleReadyOffsetY);
         screen.AddChildSafely(container);
         Log.Info("[XCskin_skin00] Voice settings controls injected by " + source);
     }
