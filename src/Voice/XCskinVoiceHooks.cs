@@ -195,28 +195,28 @@ public static class XCskinVoicePlayer
     private static Godot.AudioStreamPlayer? EnsurePlayer()
     {
         var combatRoom = NCombatRoom.Instance;
-        Godot.Node? combatFence = null;
+        Godot.Node? targetParent = null;
         if (combatRoom != null)
         {
-            combatFence = combatRoom.Ui;
+            targetParent = combatRoom.Ui;
         }
 
-        if (combatFence == null && combatRoom != null)
+        if (targetParent == null && combatRoom != null)
         {
-            combatFence = combatRoom;
+            targetParent = combatRoom;
         }
 
-        if (combatFence == null)
+        if (targetParent == null)
         {
-            combatFence = NGame.Instance;
+            targetParent = NGame.Instance;
         }
 
-        if (combatFence == null)
+        if (targetParent == null)
         {
-            combatFence = Godot.Engine.GetMainLoop() is Godot.SceneTree tree ? tree.Root : null;
+            targetParent = Godot.Engine.GetMainLoop() is Godot.SceneTree tree ? tree.Root : null;
         }
 
-        if (combatFence == null)
+        if (targetParent == null)
         {
             return null;
         }
@@ -251,9 +251,9 @@ public static class XCskinVoicePlayer
         var parent = _player.GetParent();
         // Reparents when the chosen parent has changed, for example on leaving combat, so the
         // player is not freed along with an old room.
-        if (parent == null || parent != combatFence ||
+        if (parent == null || parent != targetParent ||
             _attachedTo == null || !Godot.GodotObject.IsInstanceValid(_attachedTo) ||
-            _attachedTo != combatFence)
+            _attachedTo != targetParent)
         {
             // 跨父迁移: 先从当前父节点移除, 再挂到目标节点.
             if (parent != null)
@@ -261,8 +261,8 @@ public static class XCskinVoicePlayer
                 try { parent.RemoveChild(_player); } catch { }
             }
 
-            combatFence.AddChildSafely(_player);
-            _attachedTo = combatFence;
+            targetParent.AddChildSafely(_player);
+            _attachedTo = targetParent;
         }
 
         return _player;
