@@ -221,16 +221,10 @@ public static class XCskinVoicePlayer
             return null;
         }
 
-        Godot.AudioStreamPlayer? shared = null;
         // A player left by another copy is adopted, and our own different one is freed, so two
         // players never talk over each other.
-        if (System.AppDomain.CurrentDomain.GetData(SharedVoicePlayerKey) is Godot.AudioStreamPlayer sharedPlayer &&
-            Godot.GodotObject.IsInstanceValid(sharedPlayer))
-        {
-            shared = sharedPlayer;
-        }
-
-        if (shared != null)
+        if (System.AppDomain.CurrentDomain.GetData(SharedVoicePlayerKey) is Godot.AudioStreamPlayer shared &&
+            Godot.GodotObject.IsInstanceValid(shared))
         {
             if (_player != null && _player != shared)
             {
