@@ -27,7 +27,7 @@ public static class XCskinTarget
         }
 
         string? active = System.AppDomain.CurrentDomain.GetData(ActiveSkinAppDomainKey) as string;
-        if (active != null && !string.IsNullOrWhiteSpace(active))
+        if (!string.IsNullOrWhiteSpace(active))
         {
             return string.Equals(active, XCskinProfile.ModKey, StringComparison.OrdinalIgnoreCase);
         }

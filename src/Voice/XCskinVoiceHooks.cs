@@ -281,7 +281,7 @@ public static class XCskinVoicePlayer
             }
         }
 
-        System.AppDomain.CurrentDomain.SetData(SharedVoiceFadeTweenKey, null!);
+        System.AppDomain.CurrentDomain.SetData(SharedVoiceFadeTweenKey, null);
     }
 
     /// <summary>
@@ -400,7 +400,7 @@ public static class XCskinVoicePlayer
     /// </summary>
     private static float GetSharedFloat(string key, float fallback)
     {
-        object value = System.AppDomain.CurrentDomain.GetData(key);
+        object? value = System.AppDomain.CurrentDomain.GetData(key);
         if (value is float f)
         {
             return f;
